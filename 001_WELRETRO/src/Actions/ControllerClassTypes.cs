@@ -1,7 +1,6 @@
 using Microsoft.Practices.RecipeFramework.Library;
 using System.ComponentModel.Design;
 using Microsoft.Practices.RecipeFramework;
-using Microsoft.Practices.RecipeFramework.VisualStudio.Library;
 using Microsoft.Practices.RecipeFramework.VisualStudio;
 using Newton.Providers;
 
