@@ -1,0 +1,5 @@
+// WELRETRO's "Web Host" project template, in its plainest working form.
+using System.Reflection;
+
+[assembly: AssemblyTitle("$safeprojectname$")]
+[assembly: AssemblyVersion("1.0.0.0")]

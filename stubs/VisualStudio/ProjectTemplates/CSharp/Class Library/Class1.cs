@@ -1,0 +1,7 @@
+// Stand-in for Visual Studio's "Class Library" project template, in its plainest form.
+namespace $safeprojectname$
+{
+    public class Class1
+    {
+    }
+}

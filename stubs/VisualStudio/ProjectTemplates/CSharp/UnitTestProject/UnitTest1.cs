@@ -1,0 +1,8 @@
+// Stand-in for Visual Studio's "Unit Test Project" project template, in its plainest form.
+namespace $safeprojectname$
+{
+    [Microsoft.VisualStudio.TestTools.UnitTesting.TestClass]
+    public class UnitTest1
+    {
+    }
+}
