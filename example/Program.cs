@@ -21,7 +21,8 @@ namespace WELRETRO.Example
         private const string Usage =
             "usage: WELRETRO.Example <solution folder> <recipe> [arguments]\n" +
             "recipes: unfold [solution folder] | references <project> | bind-copy-config <base name>\n" +
-            "         copy-config <project> | post-unfold <base name> <true|false> | recipes <target>";
+            "         copy-config <project> | post-unfold <base name> <true|false> | recipes <target>\n" +
+            "         generate <Name> <project>[/<folder>] [open]";
 
         [STAThread]
         public static int Main(string[] args)
@@ -35,6 +36,10 @@ namespace WELRETRO.Example
 
             var host = new Host(args[0]);
             string argument = args.Length > 2 ? args[2] : null;
+            if (args[1] == "generate")
+            {
+                argument = args.Length > 3 ? args[3] : null;
+            }
             object target = argument == null ? null : host.FindTarget(argument);
             if (argument != null && target == null && args[1] != "bind-copy-config" && args[1] != "post-unfold")
             {
@@ -62,6 +67,15 @@ namespace WELRETRO.Example
                     break;
                 case "post-unfold":
                     host.Run(new PostUnfoldAction { ProjectName = argument, IsBasic = args.Length > 3 ? args[3] : null });
+                    break;
+                case "generate":
+                    var item = target as ProjectItem;
+                    host.Run(new LaunchCodeGenAction
+                    {
+                        CodeGenName = args[2],
+                        Project = item == null ? (Project)target : item.ContainingProject,
+                        Open = args.Length > 4 && args[4] == "open"
+                    });
                     break;
                 case "recipes":
                     PrintRecipes(host, target);

@@ -75,13 +75,15 @@ namespace WELRETRO.Tests
     }
 
     /// <summary>
-    /// Answers the dialogs and message boxes an action shows, as a user would, from a timer running in
+    /// Answers the dialogs and message boxes an action shows, as a user would, from timers running in
     /// their modal loop. Message boxes are answered with the first of their buttons named in
-    /// <see cref="MessageAnswers"/>, else OK; every other form goes to the next handler.
+    /// <see cref="MessageAnswers"/>, else OK; every other form goes to the next handler. Message
+    /// boxes have a timer of their own, so one shown while a handler clicks is answered too.
     /// </summary>
     public sealed class User : IDisposable
     {
         private readonly Timer _timer = new Timer { Interval = 100 };
+        private readonly Timer _messageTimer = new Timer { Interval = 100 };
         private readonly Queue<Action<Form>> _handlers;
         private readonly HashSet<Form> _seen = new HashSet<Form>();
 
@@ -90,8 +92,10 @@ namespace WELRETRO.Tests
             _handlers = new Queue<Action<Form>>(handlers);
             MessageCaptions = new List<string>();
             MessageAnswers = new List<string> { "OK" };
-            _timer.Tick += (s, e) => Answer();
+            _timer.Tick += (s, e) => Answer(false);
+            _messageTimer.Tick += (s, e) => Answer(true);
             _timer.Start();
+            _messageTimer.Start();
         }
 
         /// <summary>
@@ -104,14 +108,19 @@ namespace WELRETRO.Tests
         /// </summary>
         public List<string> MessageAnswers { get; private set; }
 
-        private void Answer()
+        private void Answer(bool messages)
         {
-            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+            List<Form> forms = Application.OpenForms.Cast<Form>().ToList();
+            // A form waits while a message box over it is open.
+            if (!messages && forms.Any(f => f.Visible && f.GetType().Name == "MessageBoxForm"))
+                return;
+            foreach (Form form in forms)
             {
-                if (!form.Visible || _seen.Contains(form))
+                bool isMessage = form.GetType().Name == "MessageBoxForm";
+                if (!form.Visible || _seen.Contains(form) || isMessage != messages)
                     continue;
                 _seen.Add(form);
-                if (form.GetType().Name == "MessageBoxForm")
+                if (isMessage)
                 {
                     MessageCaptions.Add(form.Text);
                     List<Button> buttons = AllControls(form).OfType<Button>().ToList();
@@ -149,8 +158,8 @@ namespace WELRETRO.Tests
 
         public void Dispose()
         {
-            _timer.Stop();
             _timer.Dispose();
+            _messageTimer.Dispose();
         }
     }
 }

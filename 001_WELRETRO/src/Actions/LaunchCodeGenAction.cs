@@ -14,6 +14,7 @@ using Microsoft.Practices.RecipeFramework;
 using Microsoft.Practices.RecipeFramework.Library;
 using WELRETRO.Newton.Vector;
 using System.Configuration;
+using System.Xml.Linq;
 using CodeGenerator.Framework;
 
 namespace WELRETRO.Actions
@@ -377,8 +378,7 @@ namespace WELRETRO.Actions
                     _configList = ((Vector)cgForm).GeneratedConfigFiles;
                     rootNamespace = ".Workflows";
 
-                    // _rootNamespace is still set from an earlier run or empty here, because
-                    // SetRootNamespace is called only after the switch.
+                    SetRootNamespace(rootNamespace);
                     Project activityProj = Utility.FindProjectByName(_dte, this._rootNamespace + ".Workflows.Activities");
                     if (activityProj == null)
                         activityProj = Project;
