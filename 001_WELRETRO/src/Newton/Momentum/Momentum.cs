@@ -19,7 +19,7 @@ namespace WELRETRO.Newton.Momentum
             : base(projectName, ".Data", connectionString, database, "Momentum - Data Access Generator", 28)
         {
             this.connectionNameBox = new TextBox { Name = "connectionNameBox", Location = new Point(110, 112), Size = new Size(290, 20), Text = RootNamespace.Replace(".", "") + "Connection" };
-            this.optionsPanel.Controls.Add(new Label { Text = "Connection name:", Location = new Point(0, 115), Size = new Size(100, 16) });
+            this.optionsPanel.Controls.Add(new Label { Text = "Connection name:", Location = new Point(0, 115), AutoSize = true });
             this.optionsPanel.Controls.Add(this.connectionNameBox);
         }
 
