@@ -255,9 +255,14 @@ namespace Shop.Entities
                 Assert.Contains("<system.web />", web);
                 Assert.Contains("relativeAddress=\"CustomerWorkflow.xamlx\"", web);
 
-                var user = Generate(solution, "Vector", "Shop.Workflows", Entities("Invoice"));
+                string existingFilePrompt = null;
+                Generate(solution, "Vector", "Shop.Workflows", Entities("Invoice"), form =>
+                {
+                    existingFilePrompt = form.Text;
+                    Click(form, "okButton");
+                });
 
-                Assert.Empty(user.MessageCaptions);
+                Assert.Null(existingFilePrompt);
                 Assert.Contains("Invoice", Read(solution, "Shop.Workflows.Activities", "InvoiceActivity.cs"));
             }
         }

@@ -131,6 +131,24 @@ namespace WELRETRO.Tests
             }
         }
 
+        [Theory]
+        [InlineData(Keys.S, "", true)]
+        [InlineData(Keys.D1, "", false)]
+        [InlineData(Keys.D1, "Shop", true)]
+        [InlineData(Keys.OemPeriod, "", false)]
+        [InlineData(Keys.OemPeriod, "Shop.", false)]
+        [InlineData(Keys.OemPeriod, "Shop", true)]
+        [InlineData(Keys.Space, "Shop", false)]
+        [InlineData(Keys.Back, "Shop", true)]
+        public void TheNamespaceTakesOnlyKeysOfADottedName(Keys key, string text, bool passes)
+        {
+            var e = new KeyEventArgs(key);
+
+            CodeGenerator.Framework.FormUtils.ValidateName(e, text);
+
+            Assert.Equal(passes, !e.SuppressKeyPress);
+        }
+
         [Fact]
         public void CancelLeavesTheSolutionUntouched()
         {
