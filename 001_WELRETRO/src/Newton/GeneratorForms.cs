@@ -6,6 +6,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using CodeGenerator.Framework;
@@ -159,6 +160,50 @@ namespace WELRETRO.Newton
                 }).ToList());
             }
             this.SetItems(this.entities.Keys);
+        }
+    }
+
+    /// <summary>
+    /// The system.serviceModel configuration the service generators write.
+    /// </summary>
+    public static class ServiceConfig
+    {
+        /// <summary>
+        /// Builds a configuration with one service an entity: for web.config with its
+        /// serviceActivations entry, for app.config with an address of its own.
+        /// </summary>
+        /// <param name="entities">The entities.</param>
+        /// <param name="isWeb">Whether the configuration is web.config.</param>
+        /// <param name="activation">The attributes of an entity's serviceActivations entry.</param>
+        /// <param name="service">The service name of an entity.</param>
+        /// <param name="contract">The contract of an entity's endpoint.</param>
+        /// <param name="address">The address of an entity's endpoint in app.config.</param>
+        public static string Build(List<EntityInfo> entities, bool isWeb, Func<EntityInfo, string> activation,
+            Func<EntityInfo, string> service, Func<EntityInfo, string> contract, Func<EntityInfo, string> address)
+        {
+            var config = new StringBuilder();
+            config.AppendLine("<configuration>");
+            config.AppendLine("  <system.serviceModel>");
+            if (isWeb)
+            {
+                config.AppendLine("    <serviceHostingEnvironment>");
+                config.AppendLine("      <serviceActivations>");
+                foreach (EntityInfo entity in entities)
+                    config.AppendLine("        <add " + activation(entity) + " />");
+                config.AppendLine("      </serviceActivations>");
+                config.AppendLine("    </serviceHostingEnvironment>");
+            }
+            config.AppendLine("    <services>");
+            foreach (EntityInfo entity in entities)
+            {
+                config.AppendLine("      <service name=\"" + service(entity) + "\">");
+                config.AppendLine("        <endpoint address=\"" + (isWeb ? "" : address(entity)) + "\" binding=\"basicHttpBinding\" contract=\"" + contract(entity) + "\" />");
+                config.AppendLine("      </service>");
+            }
+            config.AppendLine("    </services>");
+            config.AppendLine("  </system.serviceModel>");
+            config.Append("</configuration>");
+            return config.ToString();
         }
     }
 

@@ -98,8 +98,7 @@ namespace WELRETRO.Newton.Momentum
             code.AppendLine("            Database db = DatabaseFactory.CreateDatabase(CONNECTION_NAME);");
             code.AppendLine("            using (DbCommand command = db.GetSqlStringCommand(INSERT_SQL))");
             code.AppendLine("            {");
-            foreach (EntityMember member in entity.Members)
-                code.AppendLine("                db.AddInParameter(command, \"@" + member.Name + "\", DbType." + Naming.DbType(member.TypeName) + ", entity." + member.Name + ");");
+            AppendParameters(code, entity.Members, true);
             code.AppendLine("                db.ExecuteNonQuery(command);");
             code.AppendLine("            }");
             code.AppendLine("            return entity;");
@@ -110,8 +109,7 @@ namespace WELRETRO.Newton.Momentum
             code.AppendLine("            Database db = DatabaseFactory.CreateDatabase(CONNECTION_NAME);");
             code.AppendLine("            using (DbCommand command = db.GetSqlStringCommand(SELECT_SQL))");
             code.AppendLine("            {");
-            foreach (EntityMember key in keys)
-                code.AppendLine("                db.AddInParameter(command, \"@" + key.Name + "\", DbType." + Naming.DbType(key.TypeName) + ", " + key.ParameterName + ");");
+            AppendParameters(code, keys, false);
             code.AppendLine("                using (IDataReader reader = db.ExecuteReader(command))");
             code.AppendLine("                {");
             code.AppendLine("                    return reader.Read() ? Load(reader) : null;");
@@ -137,8 +135,7 @@ namespace WELRETRO.Newton.Momentum
             code.AppendLine("            Database db = DatabaseFactory.CreateDatabase(CONNECTION_NAME);");
             code.AppendLine("            using (DbCommand command = db.GetSqlStringCommand(UPDATE_SQL))");
             code.AppendLine("            {");
-            foreach (EntityMember member in entity.Members)
-                code.AppendLine("                db.AddInParameter(command, \"@" + member.Name + "\", DbType." + Naming.DbType(member.TypeName) + ", entity." + member.Name + ");");
+            AppendParameters(code, entity.Members, true);
             code.AppendLine("                db.ExecuteNonQuery(command);");
             code.AppendLine("            }");
             code.AppendLine("        }");
@@ -148,8 +145,7 @@ namespace WELRETRO.Newton.Momentum
             code.AppendLine("            Database db = DatabaseFactory.CreateDatabase(CONNECTION_NAME);");
             code.AppendLine("            using (DbCommand command = db.GetSqlStringCommand(DELETE_SQL))");
             code.AppendLine("            {");
-            foreach (EntityMember key in keys)
-                code.AppendLine("                db.AddInParameter(command, \"@" + key.Name + "\", DbType." + Naming.DbType(key.TypeName) + ", " + key.ParameterName + ");");
+            AppendParameters(code, keys, false);
             code.AppendLine("                db.ExecuteNonQuery(command);");
             code.AppendLine("            }");
             code.AppendLine("        }");
@@ -164,6 +160,18 @@ namespace WELRETRO.Newton.Momentum
             code.AppendLine("    }");
             code.Append("}");
             return code.ToString();
+        }
+
+        /// <summary>
+        /// Adds a command parameter a member, valued from the entity or from the key parameters.
+        /// </summary>
+        private static void AppendParameters(StringBuilder code, IEnumerable<EntityMember> members, bool fromEntity)
+        {
+            foreach (EntityMember member in members)
+            {
+                code.AppendLine("                db.AddInParameter(command, \"@" + member.Name + "\", DbType." + Naming.DbType(member.TypeName) + ", "
+                    + (fromEntity ? "entity." + member.Name : member.ParameterName) + ");");
+            }
         }
     }
 }

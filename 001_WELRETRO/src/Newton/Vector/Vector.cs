@@ -131,35 +131,14 @@ namespace WELRETRO.Newton.Vector
                     "}"
                 });
             }
-            GeneratedConfigFiles["web.config"] = ServiceConfig(entities, true);
-            GeneratedConfigFiles["app.config"] = ServiceConfig(entities, false);
-        }
-
-        private static string ServiceConfig(List<EntityInfo> entities, bool isWeb)
-        {
-            var config = new StringBuilder();
-            config.AppendLine("<configuration>");
-            config.AppendLine("  <system.serviceModel>");
-            if (isWeb)
+            foreach (bool isWeb in new[] { true, false })
             {
-                config.AppendLine("    <serviceHostingEnvironment>");
-                config.AppendLine("      <serviceActivations>");
-                foreach (EntityInfo entity in entities)
-                    config.AppendLine("        <add relativeAddress=\"" + entity.Name + "Workflow.xamlx\" service=\"" + entity.Name + "Workflow.xamlx\" factory=\"System.ServiceModel.Activities.Activation.WorkflowServiceHostFactory\" />");
-                config.AppendLine("      </serviceActivations>");
-                config.AppendLine("    </serviceHostingEnvironment>");
+                GeneratedConfigFiles[isWeb ? "web.config" : "app.config"] = ServiceConfig.Build(entities, isWeb,
+                    e => "relativeAddress=\"" + e.Name + "Workflow.xamlx\" service=\"" + e.Name + "Workflow.xamlx\" factory=\"System.ServiceModel.Activities.Activation.WorkflowServiceHostFactory\"",
+                    e => e.Name + "Workflow",
+                    e => "I" + e.Name + "Workflow",
+                    e => "http://localhost:8080/" + e.Name + "Workflow");
             }
-            config.AppendLine("    <services>");
-            foreach (EntityInfo entity in entities)
-            {
-                config.AppendLine("      <service name=\"" + entity.Name + "Workflow\">");
-                config.AppendLine("        <endpoint address=\"" + (isWeb ? "" : "http://localhost:8080/" + entity.Name + "Workflow") + "\" binding=\"basicHttpBinding\" contract=\"I" + entity.Name + "Workflow\" />");
-                config.AppendLine("      </service>");
-            }
-            config.AppendLine("    </services>");
-            config.AppendLine("  </system.serviceModel>");
-            config.Append("</configuration>");
-            return config.ToString();
         }
     }
 }

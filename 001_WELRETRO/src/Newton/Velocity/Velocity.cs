@@ -105,35 +105,14 @@ namespace WELRETRO.Newton.Velocity
                 GeneratedFiles[name + "Service.cs"] = service.ToString();
             }
 
-            GeneratedConfig["web.config"] = ServiceConfig(entities, true);
-            GeneratedConfig["app.config"] = ServiceConfig(entities, false);
-        }
-
-        private string ServiceConfig(List<EntityInfo> entities, bool isWeb)
-        {
-            var config = new StringBuilder();
-            config.AppendLine("<configuration>");
-            config.AppendLine("  <system.serviceModel>");
-            if (isWeb)
+            foreach (bool isWeb in new[] { true, false })
             {
-                config.AppendLine("    <serviceHostingEnvironment>");
-                config.AppendLine("      <serviceActivations>");
-                foreach (EntityInfo entity in entities)
-                    config.AppendLine("        <add relativeAddress=\"" + entity.Name + "Service.svc\" service=\"" + RootNamespace + ".Services." + entity.Name + "Service\" />");
-                config.AppendLine("      </serviceActivations>");
-                config.AppendLine("    </serviceHostingEnvironment>");
+                GeneratedConfig[isWeb ? "web.config" : "app.config"] = ServiceConfig.Build(entities, isWeb,
+                    e => "relativeAddress=\"" + e.Name + "Service.svc\" service=\"" + RootNamespace + ".Services." + e.Name + "Service\"",
+                    e => RootNamespace + ".Services." + e.Name + "Service",
+                    e => RootNamespace + ".Services.Contracts.I" + e.Name + "Service",
+                    e => "http://localhost:8080/" + e.Name + "Service");
             }
-            config.AppendLine("    <services>");
-            foreach (EntityInfo entity in entities)
-            {
-                config.AppendLine("      <service name=\"" + RootNamespace + ".Services." + entity.Name + "Service\">");
-                config.AppendLine("        <endpoint address=\"" + (isWeb ? "" : "http://localhost:8080/" + entity.Name + "Service") + "\" binding=\"basicHttpBinding\" contract=\"" + RootNamespace + ".Services.Contracts.I" + entity.Name + "Service\" />");
-                config.AppendLine("      </service>");
-            }
-            config.AppendLine("    </services>");
-            config.AppendLine("  </system.serviceModel>");
-            config.Append("</configuration>");
-            return config.ToString();
         }
     }
 }
