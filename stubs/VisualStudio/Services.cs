@@ -2,7 +2,7 @@
 // the dialogs) and GAX's list of bound references, kept with the solution.
 using System;
 using System.Collections;
-using System.Linq;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using EnvDTE;
@@ -83,10 +83,10 @@ namespace WELRETRO.Stubs.VisualStudio
             _solution.Save();
         }
 
-        private static System.Collections.Generic.KeyValuePair<string, string> Entry(IAssetReference reference)
+        private static KeyValuePair<string, string> Entry(IAssetReference reference)
         {
             var project = (Project)((IBoundAssetReference)reference).Target;
-            return new System.Collections.Generic.KeyValuePair<string, string>(reference.AssetName, project.UniqueName);
+            return new KeyValuePair<string, string>(reference.AssetName, project.UniqueName);
         }
     }
 }
