@@ -108,7 +108,7 @@ namespace WELRETRO.Stubs.VisualStudio
 
         public string FullName { get { return IsFolder ? string.Empty : Paths.Win(ProjectFilePath); } }
 
-        public string FileName { get { return FullName; } }
+        public string FileName { get { throw new NotImplementedException(); } }
 
         public string Kind { get { return IsFolder ? EnvDTE80.ProjectKinds.vsProjectKindSolutionFolder : "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}"; } }
 
@@ -151,10 +151,7 @@ namespace WELRETRO.Stubs.VisualStudio
 
         public ConfigurationManager ConfigurationManager { get { return new ConfigurationManagerStub(this); } }
 
-        public ProjectItem ParentProjectItem
-        {
-            get { return ParentFolder == null ? null : new ProjectItemStub(ParentFolder, this); }
-        }
+        public ProjectItem ParentProjectItem { get { throw new NotImplementedException(); } }
 
         public void SaveAs(string NewFileName) { throw new NotImplementedException(); }
 

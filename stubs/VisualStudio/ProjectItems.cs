@@ -51,9 +51,9 @@ namespace WELRETRO.Stubs.VisualStudio
 
         public int Count { get { return _items().Count; } }
 
-        public Project ContainingProject { get { return _project; } }
+        public Project ContainingProject { get { throw new NotImplementedException(); } }
 
-        public object Parent { get { return (object)_parent ?? _project; } }
+        public object Parent { get { throw new NotImplementedException(); } }
 
         /// <summary>
         /// Gets an item by 1-based index or by name; throws for a missing one, as Visual Studio does.
@@ -217,16 +217,15 @@ namespace WELRETRO.Stubs.VisualStudio
             }
         }
 
-        public ProjectItems Collection { get { return _project.ProjectItems; } }
+        public ProjectItems Collection { get { throw new NotImplementedException(); } }
 
-        public DTE DTE { get { return _project.Dte; } }
+        public DTE DTE { get { throw new NotImplementedException(); } }
 
         public EnvDTE.Properties Properties
         {
             get
             {
-                return new PropertiesStub(new PropertyStub("BuildAction", () => BuildAction, v => BuildAction = (VSLangProj.prjBuildAction)v),
-                    new PropertyStub("FullPath", () => Paths.Win(_path)));
+                return new PropertiesStub(new PropertyStub("BuildAction", () => BuildAction, v => BuildAction = (VSLangProj.prjBuildAction)v));
             }
         }
 

@@ -65,13 +65,13 @@ namespace WELRETRO.Stubs.VisualStudio
 
         public string FullName { get { return Paths.Win(FilePath); } }
 
-        public DTE DTE { get { return _dte; } }
+        public DTE DTE { get { throw new NotImplementedException(); } }
 
-        public DTE Parent { get { return _dte; } }
+        public DTE Parent { get { throw new NotImplementedException(); } }
 
-        public bool IsOpen { get { return true; } }
+        public bool IsOpen { get { throw new NotImplementedException(); } }
 
-        public int Count { get { return _roots.Count; } }
+        public int Count { get { throw new NotImplementedException(); } }
 
         public Projects Projects { get { return new ProjectsStub(_roots); } }
 
@@ -120,10 +120,7 @@ namespace WELRETRO.Stubs.VisualStudio
             return Paths.Win(template);
         }
 
-        public Project Item(object index)
-        {
-            return Projects.Item(index);
-        }
+        public Project Item(object index) { throw new NotImplementedException(); }
 
         public IEnumerator GetEnumerator()
         {
@@ -328,7 +325,7 @@ namespace WELRETRO.Stubs.VisualStudio
             _folder = folder;
         }
 
-        public Project Parent { get { return _folder; } }
+        public Project Parent { get { throw new NotImplementedException(); } }
 
         public Project AddSolutionFolder(string Name)
         {

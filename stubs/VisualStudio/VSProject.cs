@@ -26,11 +26,11 @@ namespace WELRETRO.Stubs.VisualStudio
             _project = project;
         }
 
-        public Project Project { get { return _project; } }
+        public Project Project { get { throw new NotImplementedException(); } }
 
         public References References { get { return new ReferencesStub(_project); } }
 
-        public DTE DTE { get { return _project.Dte; } }
+        public DTE DTE { get { throw new NotImplementedException(); } }
 
         /// <summary>
         /// Gets the names of the project's assembly and project references, in the file's order.
@@ -86,7 +86,7 @@ namespace WELRETRO.Stubs.VisualStudio
 
         public int Count { get { return new VSProjectStub(_project).ReferenceNames().Count; } }
 
-        public Project ContainingProject { get { return _project; } }
+        public Project ContainingProject { get { throw new NotImplementedException(); } }
 
         /// <summary>
         /// Adds an assembly by name, or by the path of a file that must exist.
@@ -177,7 +177,7 @@ namespace WELRETRO.Stubs.VisualStudio
 
         public string Name { get; private set; }
 
-        public Project ContainingProject { get { return _project; } }
+        public Project ContainingProject { get { throw new NotImplementedException(); } }
 
         /// <summary>
         /// Takes the reference out of the project file.
