@@ -33,12 +33,18 @@ namespace WELRETRO.Tests
         }
 
         [Fact]
-        public void LayeredWebApplicationGivesFoldersProjectsReferencesAndStartupProjects()
+        public void LayeredWebApplicationWithServicesHttpGivesFoldersProjectsReferencesAndStartupProjects()
         {
             using (var solution = new TestSolution())
             {
-                Unfold(solution, "Layered Web Application");
+                var user = new User(Choose("Layered Web Application",
+                    form => User.Control<TreeView>(form, "projectTree").Nodes.Find("webApiNode", true).Single().Checked = true));
+                using (user)
+                {
+                    solution.Host.Run(new SetupProjectsAction());
+                }
 
+                Assert.Empty(user.MessageCaptions);
                 Assert.Equal(new[] { "Data", "Business", "Services", "Presentation", "Hosts", "Shared", "Tests" },
                     solution.Dte.SolutionStub.Roots.Select(r => r.Name));
                 Assert.Equal(new[] { "Shop.Data" }, solution.Find("Data").Children.Select(c => c.Name));
@@ -51,7 +57,9 @@ namespace WELRETRO.Tests
                 Assert.Contains("Shop.Framework", data);
                 Assert.Contains("Microsoft.Practices.EnterpriseLibrary.Data", data);
                 Assert.DoesNotContain("System.Xml.Linq", data);
-                Assert.Equal(new[] { "Shop.Data", "Shop.Business", "Shop.Entities", "Shop.Services", "Shop.Services.Contracts", "Shop.Workflows", "Shop.Workflows.Activities", "Shop.Framework" },
+                Assert.Equal(new[] { "Shop.Business", "Shop.Entities", "Shop.Services.Contracts" },
+                    solution.ReferencesOf("Shop.Services.Http").Where(r => r.StartsWith("Shop.")));
+                Assert.Equal(new[] { "Shop.Data", "Shop.Business", "Shop.Entities", "Shop.Services", "Shop.Services.Contracts", "Shop.Services.Http", "Shop.Workflows", "Shop.Workflows.Activities", "Shop.Framework" },
                     solution.ReferencesOf("Shop.Hosts.Web").Where(r => r.StartsWith("Shop.")));
                 Assert.Equal(@"..\..\bin", solution.Find("Shop.Business").File.GetProperty("Debug", "OutputPath"));
                 Assert.Equal("Shop.Workflows.Activities.VisualStudio.Design", solution.Find("Shop.Workflows.Designers").File.GetProperty("AssemblyName"));

@@ -796,10 +796,7 @@ namespace WELRETRO.Actions
 
                 AddReferences(project, "System.Net", "System.Net.Http", "System.Configuration");
                 
-                // Unlike the host project, this check ignores AutoNuGet. When the automatic
-                // install was not chosen, the flag stays false and the package paths are still
-                // used, built from whatever is already in the packages folder.
-                if(!_isWebApiNugetDown)
+                if(_chooser.AutoNuGet && !_isWebApiNugetDown)
                 {
                     AddWebApiReferences(project);
                 }
