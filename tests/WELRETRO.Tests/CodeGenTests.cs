@@ -185,16 +185,17 @@ namespace Shop.Entities
                 {
                     User.Control<CheckBox>(form, "keepOpenCheck").Checked = true;
                     User.Control<CheckBox>(form, "rebuildCheck").Checked = true;
-                    Entities("Customer")(form);
+                    Entities("Invoice")(form);
                 });
 
-                string component = Read(solution, "Shop.Business", "CustomerComponent.cs");
-                Assert.Contains("public class CustomerComponent", component);
-                Assert.Contains("public Customer Select(int id)", component);
-                Assert.Contains("new CustomerDAC().Delete(id);", component);
+                string component = Read(solution, "Shop.Business", "InvoiceComponent.cs");
+                Assert.Contains("public class InvoiceComponent", component);
+                Assert.Contains("using System;", component);
+                Assert.Contains("public Invoice Select(Guid number)", component);
+                Assert.Contains("new InvoiceDAC().Delete(number);", component);
                 Assert.Contains("using (var scope = new TransactionScope())", component);
-                Assert.False(File.Exists(Path.Combine(solution.Find("Shop.Business").FolderPath, "InvoiceComponent.cs")));
-                Assert.Contains(Path.Combine(solution.Find("Shop.Business").FolderPath, "CustomerComponent.cs"), solution.Dte.OpenDocuments);
+                Assert.False(File.Exists(Path.Combine(solution.Find("Shop.Business").FolderPath, "CustomerComponent.cs")));
+                Assert.Contains(Path.Combine(solution.Find("Shop.Business").FolderPath, "InvoiceComponent.cs"), solution.Dte.OpenDocuments);
                 Assert.Equal(new[] { "Build.RebuildSelection" }, solution.Dte.CommandsRun);
             }
         }
@@ -229,11 +230,15 @@ namespace Shop.Entities
             {
                 CompileEntities(solution);
 
-                Generate(solution, "Relativity", "Shop.Services.Http", Entities("Customer"));
+                Generate(solution, "Relativity", "Shop.Services.Http", Entities("Invoice"));
 
-                Assert.Contains("public class CustomerController : ApiController", Read(solution, "Shop.Services.Http", "CustomerController.cs"));
-                Assert.Contains("public Customer Item { get; set; }", Read(solution, "Shop.Services.Contracts", @"Requests/CustomerRequest.cs"));
-                Assert.Contains("public List<Customer> Items", Read(solution, "Shop.Services.Contracts", @"Responses/CustomerResponse.cs"));
+                string controller = Read(solution, "Shop.Services.Http", "InvoiceController.cs");
+                Assert.Contains("public class InvoiceController : ApiController", controller);
+                Assert.Contains("public InvoiceResponse Get(Guid id)", controller);
+                Assert.Contains("response.Items.Add(new InvoiceComponent().Select(id));", controller);
+                Assert.Contains("public void Delete(Guid id)", controller);
+                Assert.Contains("public Invoice Item { get; set; }", Read(solution, "Shop.Services.Contracts", @"Requests/InvoiceRequest.cs"));
+                Assert.Contains("public List<Invoice> Items", Read(solution, "Shop.Services.Contracts", @"Responses/InvoiceResponse.cs"));
             }
         }
 

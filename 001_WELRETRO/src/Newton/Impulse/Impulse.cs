@@ -54,6 +54,7 @@ namespace WELRETRO.Newton.Impulse
                 EntityInfo entity = Entity(item);
                 string name = entity.Name;
                 var code = new StringBuilder();
+                code.AppendLine("using System;");
                 code.AppendLine("using System.Collections.Generic;");
                 code.AppendLine("using System.Linq;");
                 code.AppendLine("using System.ServiceModel;");

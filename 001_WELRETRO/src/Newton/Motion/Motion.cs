@@ -22,6 +22,7 @@ namespace WELRETRO.Newton.Motion
                 EntityInfo entity = Entity(item);
                 string dac = "new " + entity.Name + "DAC()";
                 var code = new StringBuilder();
+                code.AppendLine("using System;");
                 code.AppendLine("using System.Collections.Generic;");
                 code.AppendLine("using System.Transactions;");
                 code.AppendLine("using " + RootNamespace + ".Data;");

@@ -36,7 +36,12 @@ namespace WELRETRO.Newton.Relativity
                 EntityInfo entity = Entity(item);
                 string name = entity.Name;
                 string component = "new " + name + "Component()";
+                // The route api/{controller}/{id} binds a single key only under the name "id".
+                bool singleKey = entity.Keys.Count == 1;
+                string keyParameters = singleKey ? entity.Keys[0].TypeName + " id" : entity.KeyParameters;
+                string keyArguments = singleKey ? "id" : entity.KeyArguments;
                 var code = new StringBuilder();
+                code.AppendLine("using System;");
                 code.AppendLine("using System.Web.Http;");
                 code.AppendLine("using " + RootNamespace + ".Business;");
                 code.AppendLine("using " + RootNamespace + ".Services.Contracts;");
@@ -50,10 +55,10 @@ namespace WELRETRO.Newton.Relativity
                 code.AppendLine("            return new " + name + "Response { Items = " + component + ".SelectAll() };");
                 code.AppendLine("        }");
                 code.AppendLine();
-                code.AppendLine("        public " + name + "Response Get(" + entity.KeyParameters + ")");
+                code.AppendLine("        public " + name + "Response Get(" + keyParameters + ")");
                 code.AppendLine("        {");
                 code.AppendLine("            var response = new " + name + "Response();");
-                code.AppendLine("            response.Items.Add(" + component + ".Select(" + entity.KeyArguments + "));");
+                code.AppendLine("            response.Items.Add(" + component + ".Select(" + keyArguments + "));");
                 code.AppendLine("            return response;");
                 code.AppendLine("        }");
                 code.AppendLine();
@@ -69,9 +74,9 @@ namespace WELRETRO.Newton.Relativity
                 code.AppendLine("            " + component + ".Update(request.Item);");
                 code.AppendLine("        }");
                 code.AppendLine();
-                code.AppendLine("        public void Delete(" + entity.KeyParameters + ")");
+                code.AppendLine("        public void Delete(" + keyParameters + ")");
                 code.AppendLine("        {");
-                code.AppendLine("            " + component + ".Delete(" + entity.KeyArguments + ");");
+                code.AppendLine("            " + component + ".Delete(" + keyArguments + ");");
                 code.AppendLine("        }");
                 code.AppendLine("    }");
                 code.Append("}");

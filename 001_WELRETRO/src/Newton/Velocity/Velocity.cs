@@ -38,6 +38,7 @@ namespace WELRETRO.Newton.Velocity
             {
                 string name = entity.Name;
                 var contract = new StringBuilder();
+                contract.AppendLine("using System;");
                 contract.AppendLine("using System.Collections.Generic;");
                 contract.AppendLine("using System.ServiceModel;");
                 contract.AppendLine("using " + RootNamespace + ".Entities;");
@@ -67,6 +68,7 @@ namespace WELRETRO.Newton.Velocity
 
                 string component = "new " + name + "Component()";
                 var service = new StringBuilder();
+                service.AppendLine("using System;");
                 service.AppendLine("using System.Collections.Generic;");
                 service.AppendLine("using " + RootNamespace + ".Business;");
                 service.AppendLine("using " + RootNamespace + ".Entities;");
