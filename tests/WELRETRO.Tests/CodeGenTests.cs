@@ -3,6 +3,7 @@ using System.CodeDom.Compiler;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using CodeGenerator.Framework;
 using MySqlConnector;
 using WELRETRO.Actions;
@@ -252,13 +253,20 @@ namespace Shop.Entities
 
                 Generate(solution, "Vector", "Shop.Workflows", Entities("Customer"));
 
-                Assert.Contains("<a:CustomerActivity />", Read(solution, "Shop.Workflows", "CustomerWorkflow.xaml"));
+                XDocument workflow = XDocument.Parse(Read(solution, "Shop.Workflows", "CustomerWorkflow.xaml"));
+                XNamespace serviceModel = "http://schemas.microsoft.com/netfx/2009/xaml/servicemodel";
+                XElement receive = workflow.Descendants(serviceModel + "Receive").Single();
+                XElement activity = workflow.Descendants().Single(e => e.Name.LocalName == "CustomerActivity");
+                Assert.Equal(receive.Elements().Elements().Select(e => e.Value), new[] { activity.Attribute("Message").Value, activity.Attribute("Operation").Value });
+                Assert.Equal(activity.Attribute("Result").Value, workflow.Descendants(serviceModel + "SendReply").Single().Elements().Elements().Single().Value);
                 Assert.Contains("class CustomerActivity : MessagingWrapperActivity<Customer>", Read(solution, "Shop.Workflows.Activities", "CustomerActivity.cs"));
                 Assert.Contains("abstract class MessagingWrapperActivity<T>", Read(solution, "Shop.Workflows.Activities", "MessagingWrapperActivity.cs"));
                 Assert.Contains("CustomerActivityDesigner", Read(solution, "Shop.Workflows.Designers", "CustomerActivityDesigner.xaml"));
                 string web = Read(solution, "Shop.Hosts.Web", "Web.config");
                 Assert.Contains("<system.web />", web);
-                Assert.Contains("relativeAddress=\"CustomerWorkflow.xamlx\"", web);
+                Assert.Contains("relativeAddress=\"CustomerWorkflow.xamlx\" service=\"Shop.Workflows.CustomerWorkflow, Shop.Workflows\"", web);
+                Assert.Equal("Shop.Workflows.CustomerWorkflow", workflow.Root.Attribute(XNamespace.Get("http://schemas.microsoft.com/winfx/2006/xaml") + "Class").Value);
+                Assert.Contains("contract=\"" + receive.Attribute("ServiceContractName").Value.Split(':')[1] + "\"", web);
 
                 string existingFilePrompt = null;
                 Generate(solution, "Vector", "Shop.Workflows", Entities("Invoice"), form =>

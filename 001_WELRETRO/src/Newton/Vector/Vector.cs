@@ -54,10 +54,29 @@ namespace WELRETRO.Newton.Vector
                 {
                     "<Activity x:Class=\"" + RootNamespace + ".Workflows." + name + "Workflow\"",
                     "          xmlns=\"http://schemas.microsoft.com/netfx/2009/xaml/activities\"",
+                    "          xmlns:p=\"http://schemas.microsoft.com/netfx/2009/xaml/servicemodel\"",
                     "          xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"",
+                    "          xmlns:c=\"http://tempuri.org/\"",
+                    "          xmlns:e=\"clr-namespace:" + RootNamespace + ".Entities;assembly=" + RootNamespace + ".Entities\"",
                     "          xmlns:a=\"clr-namespace:" + activities + ";assembly=" + activities + "\">",
                     "  <Sequence DisplayName=\"" + name + " Workflow\">",
-                    "    <a:" + name + "Activity />",
+                    "    <Sequence.Variables>",
+                    "      <Variable x:TypeArguments=\"e:" + name + "\" Name=\"message\" />",
+                    "      <Variable x:TypeArguments=\"x:String\" Name=\"operation\" />",
+                    "      <Variable x:TypeArguments=\"e:" + name + "\" Name=\"result\" />",
+                    "    </Sequence.Variables>",
+                    "    <p:Receive x:Name=\"request\" CanCreateInstance=\"True\" OperationName=\"Process\" ServiceContractName=\"c:I" + name + "Workflow\">",
+                    "      <p:ReceiveParametersContent>",
+                    "        <OutArgument x:TypeArguments=\"e:" + name + "\" x:Key=\"message\">[message]</OutArgument>",
+                    "        <OutArgument x:TypeArguments=\"x:String\" x:Key=\"operation\">[operation]</OutArgument>",
+                    "      </p:ReceiveParametersContent>",
+                    "    </p:Receive>",
+                    "    <a:" + name + "Activity Message=\"[message]\" Operation=\"[operation]\" Result=\"[result]\" />",
+                    "    <p:SendReply Request=\"{x:Reference request}\">",
+                    "      <p:SendParametersContent>",
+                    "        <InArgument x:TypeArguments=\"e:" + name + "\" x:Key=\"result\">[result]</InArgument>",
+                    "      </p:SendParametersContent>",
+                    "    </p:SendReply>",
                     "  </Sequence>",
                     "</Activity>"
                 });
@@ -134,7 +153,7 @@ namespace WELRETRO.Newton.Vector
             foreach (bool isWeb in new[] { true, false })
             {
                 GeneratedConfigFiles[isWeb ? "web.config" : "app.config"] = ServiceConfig.Build(entities, isWeb,
-                    e => "relativeAddress=\"" + e.Name + "Workflow.xamlx\" service=\"" + e.Name + "Workflow.xamlx\" factory=\"System.ServiceModel.Activities.Activation.WorkflowServiceHostFactory\"",
+                    e => "relativeAddress=\"" + e.Name + "Workflow.xamlx\" service=\"" + RootNamespace + ".Workflows." + e.Name + "Workflow, " + RootNamespace + ".Workflows\" factory=\"System.ServiceModel.Activities.Activation.WorkflowServiceHostFactory\"",
                     e => e.Name + "Workflow",
                     e => "I" + e.Name + "Workflow",
                     e => "http://localhost:8080/" + e.Name + "Workflow");
