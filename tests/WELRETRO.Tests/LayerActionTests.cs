@@ -85,21 +85,35 @@ namespace WELRETRO.Tests
             }
         }
 
+        [Fact]
+        public void BindCopyConfigBindsNothingWithoutAUIProcessProject()
+        {
+            using (var solution = WithProjects("Shop.UI.Web"))
+            {
+                var action = solution.Host.Run(new AddCopyConfigAction { ProjectName = "Shop" });
+
+                Assert.Null(action.Reference);
+                Assert.Empty(new Example.Host(solution.Folder).Dte.SolutionStub.BoundReferences);
+            }
+        }
+
         private const string ServiceConfig = "<system.serviceModel><client><endpoint name=\"Orders\" /></client></system.serviceModel>";
 
-        [Fact]
-        public void CopyConfigReplacesOrAddsTheServiceSectionInEachClient()
+        [Theory]
+        [InlineData("Shop.UI.Process")]
+        [InlineData("Shop.UI.RIA.Process")]
+        public void CopyConfigReplacesOrAddsTheServiceSectionInEachClient(string uiProcess)
         {
-            using (var solution = WithProjects("Shop.UI.Process", "Shop.UI.Web", "Shop.UI.Windows"))
+            using (var solution = WithProjects(uiProcess, "Shop.UI.Web", "Shop.UI.Windows"))
             using (var user = new User())
             {
                 user.MessageAnswers.Insert(0, "Yes");
-                solution.WriteFile(solution.Find("Shop.UI.Process"), "app.config", "<configuration>\r\n  " + ServiceConfig + "\r\n</configuration>");
+                solution.WriteFile(solution.Find(uiProcess), "app.config", "<configuration>\r\n  " + ServiceConfig + "\r\n</configuration>");
                 string web = solution.WriteFile(solution.Find("Shop.UI.Web"), "web.config",
                     "<configuration>\r\n<system.web />\r\n<system.serviceModel><old /></system.serviceModel>\r\n</configuration>");
                 string windows = solution.WriteFile(solution.Find("Shop.UI.Windows"), "app.config", "<configuration>\r\n<appSettings />\r\n</configuration>");
 
-                solution.Host.Run(new CopyConfigAction { Project = solution.Find("Shop.UI.Process") });
+                solution.Host.Run(new CopyConfigAction { Project = solution.Find(uiProcess) });
 
                 Assert.Equal(new[] { "Confirm Service Configuration Update", "Service Configuration Updated" }, user.MessageCaptions);
                 string webText = File.ReadAllText(web);

@@ -57,10 +57,8 @@ namespace WELRETRO.Actions
             if (p != null)
             {
                 addedReference = new Microsoft.Practices.RecipeFramework.VisualStudio.ProjectReference(this.recipeName, p);
+                references.Add(addedReference);
             }
-
-            // Runs even when no project was found, so addedReference may be null at this point.
-            references.Add(addedReference);
         }
 
         public override void Undo()

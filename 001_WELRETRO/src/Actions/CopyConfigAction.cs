@@ -60,10 +60,13 @@ namespace WELRETRO.Actions
                 "Confirm Service Configuration Update",
                 MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
             {
-                // Strips the last two name parts: "Acme.Shop.Services.Hosts" gives "Acme.Shop". A
-                // name with fewer than two dots throws here.
+                // Strips the last two name parts, three for ".UI.RIA.Process":
+                // "Acme.Shop.Services.Hosts" gives "Acme.Shop". A name with fewer than two dots
+                // throws here.
                 string mainProject = Project.Name.Remove(Project.Name.LastIndexOf("."));                
                 mainProject = mainProject.Remove(mainProject.LastIndexOf("."));
+                if (Project.Name.EndsWith(".UI.RIA.Process"))
+                    mainProject = mainProject.Remove(mainProject.LastIndexOf("."));
 
                 Project UIWeb = Utility.FindProjectByName(dte, mainProject + ".UI.Web");
                 Project UIWin = Utility.FindProjectByName(dte, mainProject + ".UI.Windows");
@@ -141,9 +144,10 @@ namespace WELRETRO.Actions
                 sw.WriteLine(content);
             }
 
-            // AddFromTemplate copies the temp file into the project under the given name; the temp
-            // file itself is never deleted.
+            // AddFromTemplate copies the temp file into the project under the given name, so the
+            // temp file is deleted afterwards.
             projectItem = project.ProjectItems.AddFromTemplate(tempFile, fileName);
+            File.Delete(tempFile);
         }
 
         public override void Undo()
