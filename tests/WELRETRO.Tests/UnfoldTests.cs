@@ -124,6 +124,32 @@ namespace WELRETRO.Tests
         }
 
         [Fact]
+        public void ProjectNamesFollowTheNamespaceAcrossPresetsAndFolderEdits()
+        {
+            using (var solution = new TestSolution())
+            {
+                using (new User(Choose("Basic 3-Layer Web Application", form =>
+                {
+                    var name = User.Control<TextBox>(form, "nameBox");
+                    var folder = User.Control<TextBox>(form, "folderBox");
+                    name.Text = "Store";
+                    User.Control<ComboBox>(form, "templateBox").SelectedItem = "Layered Web Application";
+                    User.Control<CheckBox>(form, "folderCheck").Checked = true;
+                    folder.Text = "Api";
+                    name.Text = "Mall";
+                    folder.Text = "Apis";
+                })))
+                {
+                    solution.Host.Run(new SetupProjectsAction());
+                }
+
+                Assert.NotNull(solution.Find("Mall.Apis.Workflows"));
+                Assert.NotNull(solution.Find("Mall.Apis.Services"));
+                Assert.NotNull(solution.Find("Mall.Apis.Data"));
+            }
+        }
+
+        [Fact]
         public void AnExistingProjectIsSkippedAndNotReferenced()
         {
             using (var solution = new TestSolution())

@@ -103,6 +103,13 @@ namespace WELRETRO.Forms
             {
                 this.projectTree.Nodes.Remove(azureNode);
             }
+            // Node texts lose the namespace prefix while nodes are detached and reinserted, so a
+            // detached node does not keep a prefix that a later rename would not update.
+            var prefixed = this._hasText && !string.IsNullOrWhiteSpace(this._prevName);
+            if (prefixed)
+            {
+                this.RemovePrefix(this._prevName);
+            }
             var uiExist = this.projectTree.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Name == "uiNode");
             // Service presets have no presentation layer; the detached node keeps UI.Process and
             // is put back at the top for other presets.
@@ -145,6 +152,10 @@ namespace WELRETRO.Forms
                 this.projectTree.Nodes["bizNode"].Nodes.Remove(this._wfaNode);
                 this.projectTree.Nodes["bizNode"].Nodes.Remove(this._wfdNode);
             }
+            if (prefixed)
+            {
+                this.AddPrefix(this._prevName);
+            }
             // Runs before the switch so the preset's UI node, which is checked on insert, is added
             // after the reset.
             this.SelectAllNodes();
@@ -156,7 +167,7 @@ namespace WELRETRO.Forms
                     azureFolderNode.Checked = true;
                     azureFolderNode.Name = "azureNode";
                     // Texts added here get the prefix through GetFullNodeName, because AddPrefix
-                    // runs only when the name changes.
+                    // has already run.
                     azureFolderNode.Nodes.Insert(0, this.GetFullNodeName("CloudService")).Checked = true;
                     azureFolderNode.ExpandAll();
                     this.projectTree.Nodes.Insert(0, azureFolderNode);
@@ -362,12 +373,13 @@ namespace WELRETRO.Forms
         /// <summary>
         /// Appends ".folder" to the namespace in nameBox; _prevProjName holds the namespace without
         /// it. E.g. "Shop" and "Api" give "Shop.Api"; typing "Apis" cuts back to 4 characters, then
-        /// gives "Shop.Apis". Each nameBox assignment also re-prefixes the tree through
+        /// gives "Shop.Apis". A namespace edited so that it no longer starts with _prevProjName
+        /// and a dot is kept whole. Each nameBox assignment also re-prefixes the tree through
         /// nameBox_TextChanged.
         /// </summary>
         private void folderBox_TextChanged(object sender, EventArgs e)
         {
-            if (this._hasProjName)
+            if (this._hasProjName && this.nameBox.Text.StartsWith(this._prevProjName + "."))
             {
                 int index = this._prevProjName.Length;
                 this.nameBox.Text = this.nameBox.Text.Remove(index);
