@@ -27,7 +27,7 @@ namespace WELRETRO.Actions
         public override void Execute()
         {
             DTE dte = GetService<DTE>(true);
-            string projectName = Project.Name.ToUpper();
+            string projectName = Project.Name.ToUpperInvariant();
 
             try
             {

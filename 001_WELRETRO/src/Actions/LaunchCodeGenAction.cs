@@ -326,7 +326,7 @@ namespace WELRETRO.Actions
             // An output path under bin\Debug or bin\Release is made absolute from the project
             // folder. Any other path falls back to the solution's bin folder.
             projectFolder = Project.ConfigurationManager.Item(1, "").Properties.Item("OutputPath").Value.ToString();
-            if (projectFolder.ToUpper().StartsWith(@"BIN\DEBUG") || projectFolder.ToUpper().StartsWith(@"BIN\RELEASE"))
+            if (projectFolder.ToUpperInvariant().StartsWith(@"BIN\DEBUG") || projectFolder.ToUpperInvariant().StartsWith(@"BIN\RELEASE"))
                projectFolder = Path.Combine(Project.Properties.Item("FullPath").Value.ToString(), projectFolder);
             else
                 projectFolder = solutionFolder + @"\bin";

@@ -85,7 +85,7 @@ namespace WELRETRO.References
                     Project p = target as Project;
                     // Only the name is upper-cased, not the suffixes, so the suffixes must already
                     // be upper case to match.
-                    projectName = p.Name.ToUpper();
+                    projectName = p.Name.ToUpperInvariant();
 
                     // Any suffix suffices, and a project like "X.SERVICES.CONTRACTS" matches both
                     // ".SERVICES.CONTRACTS" and, through the list order, nothing else is needed.
@@ -100,7 +100,7 @@ namespace WELRETRO.References
                     if (item.Kind == EnvDTE.Constants.vsProjectItemKindPhysicalFolder && _folders != null && _folders.Length > 0)
                     {
                         // Both sides are upper-cased here, so folder constants may use any case.
-                        result = _folders.Any(f=> f.ToUpper() == item.Name.ToUpper());
+                        result = _folders.Any(f=> f.ToUpperInvariant() == item.Name.ToUpperInvariant());
                     }
                 }
             }

@@ -23,11 +23,10 @@ namespace WELRETRO.References
         private const string PROJECT_SUFFIX = ".SERVICES.HTTP";
 
         /// <summary>
-        /// Unlike the other layers this folder value keeps a leading dot, and a folder name is
-        /// compared whole, so only a folder literally named ".SERVICES.HTTP" in any case will
-        /// qualify.
+        /// A folder name is compared whole, so a folder named "Services.Http" in any case
+        /// qualifies.
         /// </summary>
-        private const string SUPPORTED_FOLDER = ".SERVICES.HTTP";
+        private const string SUPPORTED_FOLDER = "SERVICES.HTTP";
 
         /// <summary>
         /// Initializes a new instance of the <see cref="WELRETRO.References.RelativityReference"/> class.

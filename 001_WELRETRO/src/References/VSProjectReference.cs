@@ -48,7 +48,7 @@ namespace WELRETRO.References
 
             if (target != null && target is Project)
             {
-                string projectName = (target as Project).Name.ToUpper();
+                string projectName = (target as Project).Name.ToUpperInvariant();
 
                 // Every layer project suffix is accepted; order does not matter because any single
                 // match is enough. Suffixes must be upper case, since only the name is
