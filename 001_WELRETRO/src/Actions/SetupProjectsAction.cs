@@ -897,9 +897,9 @@ namespace WELRETRO.Actions
 
             if (folders != null && folders.Length > 0)
             {
-                // The regex takes the first dotted number sequence in the full path, so a solution
-                // path that itself contains such a sequence would be matched first.
-                version = Regex.Match(folders[0], @"\d+(\.\d+)+").Value;
+                // The regex takes the first dotted number sequence in the folder's own name, so
+                // the solution path around it is not read.
+                version = Regex.Match(Path.GetFileName(folders[0]), @"\d+(\.\d+)+").Value;
             }
 
             return version;
@@ -1451,6 +1451,7 @@ namespace WELRETRO.Actions
                     version = "23";
                     break;
                 case "4.5.1":
+                case "4.6":
                     version = "23";
                     break;
                
