@@ -539,6 +539,8 @@ namespace WELRETRO.Actions
             {
                 WriteFile(hostProj, tempFile, config, fileName);
             }
+
+            File.Delete(tempFile);
         }
 
         private void AddConnectionStringToConfig(string config, string hostProjectName, bool isWeb)
@@ -578,6 +580,7 @@ namespace WELRETRO.Actions
                     item.Delete();
 
                 WriteFile(hostProj, tempFile, xCurrent.Document.ToString(), fileName);
+                File.Delete(tempFile);
             }
         }
 
