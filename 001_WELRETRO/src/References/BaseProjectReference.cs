@@ -29,6 +29,43 @@ namespace WELRETRO.References
         private string[] _folders;
 
         /// <summary>
+        /// Gets or sets the upper-case name endings of the projects this reference is enabled for.
+        /// </summary>
+        protected string[] ProjectSuffices
+        {
+            get { return _suffices; }
+            set { _suffices = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the whole folder names this reference is enabled for.
+        /// </summary>
+        protected string[] SupportedFolders
+        {
+            get { return _folders; }
+            set { _folders = value; }
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="WELRETRO.References.BaseProjectReference"/> class
+        /// whose derived class sets <see cref="ProjectSuffices"/> and <see cref="SupportedFolders"/>.
+        /// </summary>
+        /// <param name="recipe">The _recipe.</param>
+        public BaseProjectReference(string recipe)
+            : base(recipe)
+        {
+        }
+
+        /// <summary>
+        /// Used by serialization; the derived class sets the lists again.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        protected BaseProjectReference(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+        }
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="WELRETRO.References.BaseProjectReference"/> class.
         /// </summary>
         /// <param name="recipe">The _recipe.</param>
