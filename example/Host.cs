@@ -44,7 +44,7 @@ namespace WELRETRO.Example
         public IAssetReferenceService References { get; private set; }
 
         /// <summary>
-        /// Gets the guidance package, installed in the 001_WELRETRO folder.
+        /// Gets the guidance package, installed in the WELRETRO folder.
         /// </summary>
         public GuidancePackage Package { get; private set; }
 
@@ -91,13 +91,13 @@ namespace WELRETRO.Example
         {
             for (var folder = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); folder != null; folder = folder.Parent)
             {
-                string package = Path.Combine(folder.FullName, "001_WELRETRO");
+                string package = Path.Combine(folder.FullName, "WELRETRO");
                 if (Directory.Exists(package))
                 {
                     return package;
                 }
             }
-            throw new DirectoryNotFoundException("The 001_WELRETRO folder is not above " + AppDomain.CurrentDomain.BaseDirectory);
+            throw new DirectoryNotFoundException("The WELRETRO folder is not above " + AppDomain.CurrentDomain.BaseDirectory);
         }
 
         /// <summary>
