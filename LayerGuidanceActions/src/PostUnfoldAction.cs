@@ -113,9 +113,9 @@ namespace LayerGuidance.Actions
                     // The Azure project's references are reached through its project items. Only
                     // the first item exposing a References collection is used; the break below
                     // stops the search there.
-                    foreach (ProjectItem boItem in azurePackage.ProjectItems)
+                    foreach (ProjectItem item in azurePackage.ProjectItems)
                     {
-                        var references = boItem.Object as VSLangProj.References;
+                        var references = item.Object as VSLangProj.References;
                         if (references != null)
                         {
                             if (webUiPackage != null)

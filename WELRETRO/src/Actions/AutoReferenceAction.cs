@@ -207,14 +207,14 @@ namespace WELRETRO.Actions
         }
 
         /// <summary>
-        /// Removes the last dot-separated part of the name, indexLoop times, using the original
+        /// Removes the last dot-separated part of the name, levels times, using the original
         /// casing so sibling names keep their case.
         /// </summary>
-        private string GetProjectName(int indexLoop)
+        private string GetProjectName(int levels)
         {
             string projectName = Project.Name;
             int index = 0;
-            for (int i = 0; i < indexLoop; i++)
+            for (int i = 0; i < levels; i++)
             {
                 index = projectName.LastIndexOf(".");
                 // A dot at position 0 or 1 leaves the name as it is, so a short name never shrinks

@@ -85,7 +85,7 @@ namespace WELRETRO.Actions
             }
         }
 
-        private void UpdateConfigFile(Project project, string filename, string configFile)
+        private void UpdateConfigFile(Project project, string filename, string section)
         {
             ProjectItem projectItem = GetProjectItem(project, filename);
             if (projectItem != null)
@@ -107,9 +107,9 @@ namespace WELRETRO.Actions
                         // before "</configuration>", on its own indented line.
                         index = config.LastIndexOf("</configuration>");
                         index = config.LastIndexOf(">", index) + 1;
-                        configFile = "\r\n\t" + configFile + "\n";
+                        section = "\r\n\t" + section + "\n";
                     }
-                    config = config.Insert(index, configFile);
+                    config = config.Insert(index, section);
 
                     //Delete existing file first.
                     projectItem.Remove();

@@ -831,7 +831,7 @@ namespace WELRETRO.Actions
 
                 // Picks the bundled host template variant. WebWithAPI is used when a Services.Http
                 // project is part of the selection.
-                var tempName = HasProject("Services.Http") ? "WebWithAPI" : "Web";
+                var templateName = HasProject("Services.Http") ? "WebWithAPI" : "Web";
 
                 // Bundled templates live under the guidance package's base path. This cast assumes
                 // the execution service is a GuidancePackage.
@@ -839,7 +839,7 @@ namespace WELRETRO.Actions
                 string path = exec.BasePath;
 
 
-                ((SolutionFolder)hostFolder.Object).AddFromTemplate(string.Format("{0}\\Templates\\ProjectTemplates\\{1}\\Web.vstemplate", path, tempName),
+                ((SolutionFolder)hostFolder.Object).AddFromTemplate(string.Format("{0}\\Templates\\ProjectTemplates\\{1}\\Web.vstemplate", path, templateName),
                     Path.Combine(_solutionPath, hostFolder.Name, projName), projName
                     );
 
@@ -1165,7 +1165,7 @@ namespace WELRETRO.Actions
                var exec = GetService<IExecutionService>() as GuidancePackage;
                 string path = exec.BasePath;
 
-                ((SolutionFolder)cloudFolder.Object).AddFromTemplate(@path + "\\Templates\\ProjectTemplates\\Cloud\\CloudService.vstemplate",
+                ((SolutionFolder)cloudFolder.Object).AddFromTemplate(path + "\\Templates\\ProjectTemplates\\Cloud\\CloudService.vstemplate",
                         Path.Combine(_solutionPath, cloudFolder.Name, projName), projName
                     );
 
@@ -1439,8 +1439,7 @@ namespace WELRETRO.Actions
             string template = solution.GetProjectTemplate(templateName, language);
            
 
-            // Maps the chosen target framework to a portable profile number. The values are kept
-            // exactly as listed.
+            // Maps the chosen target framework to a portable profile number.
             string version = string.Empty;
             switch (_targetFramework)
             {
@@ -1476,17 +1475,17 @@ namespace WELRETRO.Actions
 
             if (length > 0)
             {
-                int local = _dte.LocaleID;
+                int locale = _dte.LocaleID;
 
                 // A non-positive locale id falls back to 1033, so the locale subfolder inserted
                 // into the template path always holds a number.
-                if (local <= 0) local = 1033;
+                if (locale <= 0) locale = 1033;
 
                 // The template argument carries a "{0}" placeholder for the locale folder. For
                 // example, with locale 1033, "CSharp\Web\{0}\WebTemplate45\WebTemplate.vstemplate"
                 // becomes "CSharp\Web\1033\WebTemplate45\WebTemplate.vstemplate" under
                 // ProjectTemplates.
-                template = string.Format(template, local);
+                template = string.Format(template, locale);
                 dteFullName = dteFullName.Remove(length);
                 dteFullName = dteFullName + @"\ProjectTemplates\" + template;
             }
