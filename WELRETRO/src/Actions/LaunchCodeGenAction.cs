@@ -54,12 +54,10 @@ namespace WELRETRO.Actions
 
             try
             {
-                object codeGenerator = GetCodeGenerator();
+                Form codeGenForm = GetCodeGenerator();
 
-                if (codeGenerator == null)
+                if (codeGenForm == null)
                     return;
-
-                Form codeGenForm = codeGenerator as Form;
 
                 if (_dte.SelectedItems.Count > 0)
                 {
@@ -76,7 +74,7 @@ namespace WELRETRO.Actions
                 if (codeGenForm.ShowDialog(uiService.GetDialogOwnerWindow()) == DialogResult.Cancel)
                     return;
 
-                CodeGenerator.Framework.ICodeGenerator generator = codeGenerator as CodeGenerator.Framework.ICodeGenerator;
+                CodeGenerator.Framework.ICodeGenerator generator = codeGenForm as CodeGenerator.Framework.ICodeGenerator;
 
                 _remainOpen = generator.KeepFilesOpen;
 
@@ -102,7 +100,7 @@ namespace WELRETRO.Actions
                 {
                     ConnectionString = Momentum.ConnectionString;
                     Database = Momentum.Database;
-                    string _connectionName = ((Momentum)codeGenForm).ConnectionName;
+                    string connectionName = ((Momentum)codeGenForm).ConnectionName;
 
                     if (((Momentum)codeGenForm).AddConfig)
                     {
@@ -112,7 +110,7 @@ namespace WELRETRO.Actions
                         // attribute.
                         string config = ConnectionString.Replace("Initial Catalog=", "Initial Catalog=" + Database).Replace("'", string.Empty);
                             
-                        config = string.Format("<configuration><connectionStrings><add name=\"{0}\" connectionString=\"{1}\" providerName=\"System.Data.SqlClient\" /></connectionStrings></configuration>", _connectionName, config);
+                        config = string.Format("<configuration><connectionStrings><add name=\"{0}\" connectionString=\"{1}\" providerName=\"System.Data.SqlClient\" /></connectionStrings></configuration>", connectionName, config);
 
                         string proj = Project.Name;
 

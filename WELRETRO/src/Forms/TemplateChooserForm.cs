@@ -411,8 +411,7 @@ namespace WELRETRO.Forms
             }
             else
             {
-                int index = this.nameBox.MaxLength;
-                if (this.nameBox.Text.Length >= index)
+                if (this.nameBox.Text.Length >= this.nameBox.MaxLength)
                 {
                     e.SuppressKeyPress = true;
                 }
