@@ -28,8 +28,8 @@ namespace WELRETRO.References
         {
             // The split gives two elements here, and both are copied by index. With a third suffix
             // the extra part would be dropped, and with no '|' the index 1 would throw.
-            string[] sı = PROJECT_SUFFIX.Split('|');
-            ProjectSuffices = new string[] { sı[0], sı[1] };
+            string[] suffixes = PROJECT_SUFFIX.Split('|');
+            ProjectSuffices = new string[] { suffixes[0], suffixes[1] };
             SupportedFolders = new string[] { SUPPORTED_FOLDER };
         }
 
@@ -40,8 +40,8 @@ namespace WELRETRO.References
         {
             // This must match the public constructor so that a deserialized instance accepts the
             // same suffixes.
-            string[] sı = PROJECT_SUFFIX.Split('|');
-            ProjectSuffices = new string[] { sı[0], sı[1] };
+            string[] suffixes = PROJECT_SUFFIX.Split('|');
+            ProjectSuffices = new string[] { suffixes[0], suffixes[1] };
             SupportedFolders = new string[] { SUPPORTED_FOLDER };
         }
 

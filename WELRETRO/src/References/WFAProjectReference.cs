@@ -33,8 +33,8 @@ namespace WELRETRO.References
         {
             // The split yields three parts here. If the constant had fewer parts, reading index 2
             // would throw IndexOutOfRangeException.
-            string[] sı = PROJECT_SUFFIX.Split('|');
-            ProjectSuffices = new string[] { sı[0], sı[1], sı [2]};
+            string[] suffixes = PROJECT_SUFFIX.Split('|');
+            ProjectSuffices = new string[] { suffixes[0], suffixes[1], suffixes [2]};
             SupportedFolders = new string[] { SUPPORTED_FOLDER };
         }
 
@@ -46,8 +46,8 @@ namespace WELRETRO.References
         {
             // This matches the public constructor so that a deserialized instance uses the same
             // three suffixes.
-            string[] sı = PROJECT_SUFFIX.Split('|');
-            ProjectSuffices = new string[] { sı[0], sı[1], sı[2] };
+            string[] suffixes = PROJECT_SUFFIX.Split('|');
+            ProjectSuffices = new string[] { suffixes[0], suffixes[1], suffixes[2] };
             SupportedFolders = new string[] { SUPPORTED_FOLDER };
         }
 
